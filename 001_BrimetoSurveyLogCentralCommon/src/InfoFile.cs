@@ -27,10 +27,11 @@ namespace Brimeto.Survey.LogCentral.Common
         public static string SerialNumberFromFileName(string filePath)
         {
             string serialNumber = string.Empty;
-            int pos = filePath.IndexOf('_') + 1; 
+            string fileName = Path.GetFileName(filePath);
+            int pos = fileName.IndexOf('_');
             if (pos >= 0)
             {
-                serialNumber = filePath.Substring(0, pos);
+                serialNumber = fileName.Substring(0, pos);
             }
             return serialNumber;
         }

@@ -62,7 +62,7 @@ namespace Brimeto.Survey.LogCentral.Common
             {
                 throw new ApplicationException("LogCentralFilePaths: Root folder already in collection.");
             }
-            _rootFolderCollection.Add(rootFolder);
+            _rootFolderCollection.Add(foldersCollection.rootFolder);
 
             return foldersCollection;
         }

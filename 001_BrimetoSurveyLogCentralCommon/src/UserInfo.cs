@@ -95,7 +95,7 @@ namespace Brimeto.Survey.LogCentral.Common
         public CountryInfo  userEnteredCountry = new CountryInfo();
 
         public string       ipAddress              { get; private set; }
-        public CountryInfo  lookupCountry          { get; private set; }
+        public CountryInfo  lookupCountry          { get; private set; } = new CountryInfo();
         public string       lookupCity             { get; private set; }
         public string       lookupLatitude          { get; private set; }
         public string       lookupLongitude          { get; private set; }
@@ -124,7 +124,7 @@ namespace Brimeto.Survey.LogCentral.Common
 
             if (navigator.MoveToChild(customerInfoHeaderString, ""))
             {
-                if (navigator.MoveToNext(userEnteredCountryString, ""))
+                if (navigator.MoveToChild(userEnteredCountryString, ""))
                 {
                     userEnteredCountry = CountryInfo.Parse(navigator.Value);
                 }
@@ -136,7 +136,7 @@ namespace Brimeto.Survey.LogCentral.Common
                 {
                     userEnteredCompanyName = navigator.Value;
                 }
-                if (navigator.MoveToChild(ipAddressString, ""))
+                if (navigator.MoveToNext(ipAddressString, ""))
                 {
                     ipAddress = navigator.Value;
                 }
@@ -248,6 +248,9 @@ namespace Brimeto.Survey.LogCentral.Common
             InfoFile infoFile = new InfoFile(filePath, FileAccess.Write);
 
             infoFile.WriteComment(customerInfoHeaderString);
+            infoFile.WriteElement(userEnteredCountryString, userEnteredCountry.Code);
+            infoFile.WriteElement(userEnteredCityString, userEnteredCity);
+            infoFile.WriteElement(userEnteredCompanyNameString, userEnteredCompanyName);
             if (!String.IsNullOrEmpty(ipAddress))
             {
                 infoFile.WriteElement(ipAddressString, ipAddress);

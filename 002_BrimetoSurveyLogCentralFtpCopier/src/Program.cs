@@ -130,9 +130,9 @@ namespace Brimeto.Survey.LogCentral.FtpCopier
 			else
 			{
 				CustomerInfo customerInfo = new CustomerInfo();
-				// The test here differs from the internal branch: an existing file that parses,
-				// and a missing file, both reach CreateUserInfoFile.
-				if (File.Exists(userInfoFilePath) && !customerInfo.FromPlainText(userInfoFilePath))
+				// As in the internal branch: a missing or unreadable file is recreated, one that
+				// parses is read and written back.
+				if (File.Exists(userInfoFilePath) && customerInfo.FromPlainText(userInfoFilePath))
 				{
 					customerInfo.ToPlainText(userInfoFilePath);
 				}
@@ -254,9 +254,7 @@ namespace Brimeto.Survey.LogCentral.FtpCopier
 			Int32 secondsSince1970 = BitConverter.ToInt32(header, i + 8);
 			DateTime linkerTimestamp = new DateTime(1970, 1, 1, 0, 0, 0);
 			linkerTimestamp = linkerTimestamp.AddSeconds(secondsSince1970);
-			// Adds only whole hours of the offset, so zones with half-hour offsets come out 30
-			// minutes off.
-			linkerTimestamp = linkerTimestamp.AddHours(TimeZone.CurrentTimeZone.GetUtcOffset(linkerTimestamp).Hours);
+			linkerTimestamp = linkerTimestamp.AddHours(TimeZone.CurrentTimeZone.GetUtcOffset(linkerTimestamp).TotalHours);
 			return linkerTimestamp;
 		}
 	}
