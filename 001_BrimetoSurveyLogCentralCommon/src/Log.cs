@@ -123,6 +123,8 @@ namespace Brimeto.Survey.LogCentral.Common
         public static void Close()
         {
             _stream.Close();
+            // lines written until the next Open, e.g. while the log is uploaded, are dropped
+            _stream = new StreamWriter(Stream.Null);
         }
 #endregion
     }
