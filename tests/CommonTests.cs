@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Brimeto.Survey.LogCentral.Tests
 {
+    [Collection("Log")]
     public class CommonTests : IDisposable
     {
         private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
@@ -79,10 +80,12 @@ namespace Brimeto.Survey.LogCentral.Tests
             InfoFile writer = new InfoFile(info, FileAccess.Write);
             writer.WriteComment("Header");
             writer.WriteElement("City", "Bergen");
+            writer.WriteElement("Time", "12:30");
             writer.Close();
             InfoFile reader = new InfoFile(info, FileAccess.Read);
             Assert.True(reader.StringExists("Header"));
             Assert.Equal("Bergen", reader.ReadElement("City"));
+            Assert.Equal("12:30", reader.ReadElement("Time"));
             Assert.Equal("", reader.ReadElement("Country"));
             reader.Close();
 
@@ -95,7 +98,7 @@ namespace Brimeto.Survey.LogCentral.Tests
         public void Log_CutsLargeLogAtOpenAndWritesLines()
         {
             string path = TempFile("processing.lclog");
-            File.WriteAllText(path, new string('a', 250000) + new string('b', 1000));
+            File.WriteAllText(path, new string('a', 1000) + new string('b', 250000));
             Assert.True(Log.Open(path, false));
             Log.Close();
             Assert.True(new FileInfo(path).Length > 250000);
@@ -113,8 +116,8 @@ namespace Brimeto.Survey.LogCentral.Tests
             Log.Close();
 
             string text = File.ReadAllText(path);
-            Assert.StartsWith(new string('b', 1000), text);
-            Assert.DoesNotContain("a", text.Substring(0, 1000));
+            // the last 250000 bytes are kept: b's and the line that the first Open wrote
+            Assert.StartsWith(new string('b', 249999) + Environment.NewLine + Environment.NewLine, text);
             foreach (string part in new[] { "Started", "Files: 3", "File: " + LogName, "2 parsed", "2 saved", "Archived", "Moved to Duds", "File copied: x.log", "Crash: Failure", "boom" })
             {
                 Assert.Contains(part, text);

@@ -8,6 +8,8 @@ using Xunit;
 
 namespace Brimeto.Survey.LogCentral.Tests
 {
+    // LocalCopier writes to the shared Log
+    [Collection("Log")]
     public class SettingsFormTests
     {
         static SettingsFormTests()
@@ -74,6 +76,28 @@ namespace Brimeto.Survey.LogCentral.Tests
                 Assert.Equal("Norway", ((CountryInfo)Field<ComboBox>(form, "countryField").SelectedItem).Name);
                 ((Button)form.CancelButton).PerformClick();
             }
+        }
+
+        [Fact]
+        public void LocalCopier_SecondConnectionCopiesEachDeviceFileOnce()
+        {
+            string device = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            Directory.CreateDirectory(Path.Combine(device, "Brimeto Data"));
+            File.WriteAllText(Path.Combine(device, "DllGetSerialNumber"), "SN5");
+            File.WriteAllText(Path.Combine(device, "Brimeto Data", "a.log"), "device log");
+            Environment.SetEnvironmentVariable("RAPI_DEVICE", device);
+            Log.Open(Path.Combine(device, "copier.lclog"), false);
+
+            LocalCopier copier = new LocalCopier();
+            copier.Run();
+            Assert.Single(LocalCopier.GetFilesOnPC());
+            // the copy is uploaded and deleted, then the device connects again
+            LocalCopier.GetFilesOnPC()[0].Delete();
+            copier.Rapi.Connect(true, 2);
+            FileInfo copied = Assert.Single(LocalCopier.GetFilesOnPC());
+            copied.Delete();
+            Log.Close();
+            Directory.Delete(device, true);
         }
     }
 }

@@ -10,13 +10,15 @@ namespace Brimeto.Survey.LogCentral.Common
         public static string CompressFile(string path)
         {
             string compressedFilePath=path+".gz";
+            FileStream sourceFile = null;
+            FileStream destinationFile = null;
             // Get the stream of the source file.
             try
             {
-                FileStream sourceFile = File.OpenRead(path);
+                sourceFile = File.OpenRead(path);
 
                 // Prepare the compressed file.
-                FileStream destinationFile = File.Create(compressedFilePath);
+                destinationFile = File.Create(compressedFilePath);
 
                 // Read the source file into a byte array.
                 byte[] buffer = new byte[sourceFile.Length];
@@ -35,6 +37,14 @@ namespace Brimeto.Survey.LogCentral.Common
             }
             catch (Exception)
             {
+                if (sourceFile != null)
+                {
+                    sourceFile.Close();
+                }
+                if (destinationFile != null)
+                {
+                    destinationFile.Close();
+                }
                 if (File.Exists(compressedFilePath))
                 {
                     File.Delete(compressedFilePath);
@@ -46,6 +56,7 @@ namespace Brimeto.Survey.LogCentral.Common
         public static string UncompressFile(string path)
         {
             string uncompressedFilePath = null;
+            FileStream destinationFile = null;
             try
             {
                 if (Path.GetExtension(path) == ".gz")
@@ -57,7 +68,7 @@ namespace Brimeto.Survey.LogCentral.Common
                     FileStream sourceFile = File.OpenRead(path);
 
                     // Prepare the uncompressed file.
-                    FileStream destinationFile = File.Create(uncompressedFilePath);
+                    destinationFile = File.Create(uncompressedFilePath);
 
                     // Uncompress the bytes
                     byte[] dBuffer = new byte[4096];
@@ -77,6 +88,10 @@ namespace Brimeto.Survey.LogCentral.Common
             }
             catch (Exception)
             {
+                if (destinationFile != null)
+                {
+                    destinationFile.Close();
+                }
                 if (File.Exists(uncompressedFilePath))
                 {
                     File.Delete(uncompressedFilePath);

@@ -71,6 +71,7 @@ namespace Brimeto.Survey.LogCentral.Common
                 return false;
             }
             _sr.BaseStream.Seek(0, SeekOrigin.Begin);
+            _sr.DiscardBufferedData();
 
             string line = _sr.ReadLine();
             while (line != null)
@@ -91,6 +92,7 @@ namespace Brimeto.Survey.LogCentral.Common
                 return null;
             }
             _sr.BaseStream.Seek(0, SeekOrigin.Begin);
+            _sr.DiscardBufferedData();
 
             string value = "";
             string line;
@@ -99,7 +101,7 @@ namespace Brimeto.Survey.LogCentral.Common
                 if (line != "" && line[0] != '#'
                  && line.Contains(elementName))
                 {
-                    string[] splitted = line.Split(':');
+                    string[] splitted = line.Split(new char[] { ':' }, 2);
                     if (splitted.Length != 2)
                     {
                         // something wrong...

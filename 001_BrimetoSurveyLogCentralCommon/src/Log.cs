@@ -52,8 +52,8 @@ namespace Brimeto.Survey.LogCentral.Common
 
                     // write
                     fs = fi.OpenWrite();
-                    fs.Write(bytes, maxLength, fileLength - maxLength);
-                    fs.SetLength(fileLength - maxLength);
+                    fs.Write(bytes, fileLength - maxLength, maxLength);
+                    fs.SetLength(maxLength);
                     fs.Close();
                 }
             }

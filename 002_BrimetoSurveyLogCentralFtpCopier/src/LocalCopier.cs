@@ -102,6 +102,7 @@ namespace Brimeto.Survey.LogCentral.FtpCopier
 			String dateTime = DateTime.Now.ToString("yyyyMMdd-HHmmss");
 			Int32 index = 0;
 
+			_deviceLogFiles.Clear();
 			BuildFileList(_sourceDir, true);
 			Log.WriteLine("Files to copy from device: ", _deviceLogFiles.Count);
 			foreach (DeviceFile logFile in _deviceLogFiles)

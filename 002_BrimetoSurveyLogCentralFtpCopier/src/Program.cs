@@ -47,8 +47,12 @@ namespace Brimeto.Survey.LogCentral.FtpCopier
 			}
 
 			// Upgrade carries user settings over from an earlier installed build before any of
-			// them are read.
-			Settings.Default.Upgrade();
+			// them are read, once after each update; SetUserMode saves the cleared flag.
+			if (Settings.Default.UpgradeRequired)
+			{
+				Settings.Default.Upgrade();
+				Settings.Default.UpgradeRequired = false;
+			}
 			// Nothing can be recorded without the log, so the tool quits quietly if it cannot be
 			// opened.
 			if (!Log.Open(copierLogFilePath, true))
