@@ -90,9 +90,8 @@ namespace Brimeto.Survey.LogCentral.Tests
 
             LocalCopier copier = new LocalCopier();
             copier.Run();
-            Assert.Single(LocalCopier.GetFilesOnPC());
             // the copy is uploaded and deleted, then the device connects again
-            LocalCopier.GetFilesOnPC()[0].Delete();
+            Assert.Single(LocalCopier.GetFilesOnPC()).Delete();
             copier.Rapi.Connect(true, 2);
             FileInfo copied = Assert.Single(LocalCopier.GetFilesOnPC());
             copied.Delete();
