@@ -47,7 +47,6 @@ namespace Brimeto.Survey.LogCentral.Common
                     FileStream fs = fi.OpenRead();
                     byte[] bytes = new byte[fileLength];
                     fs.Read(bytes, 0, fileLength);
-                    MemoryStream ms = new MemoryStream(bytes, maxLength, fileLength - maxLength);
                     fs.Close();
 
                     // write

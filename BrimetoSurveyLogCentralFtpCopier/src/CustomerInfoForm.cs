@@ -24,7 +24,7 @@ namespace Brimeto.Survey.LogCentral.FtpCopier
             {
                 // Entry 0 is the placeholder row and is renamed only when at least one real
                 // country follows it.
-                ResourceManager resourceManager = new System.Resources.ResourceManager("Brimeto.Survey.LogCentral.FtpCopier.CustomerInfoForm", Assembly.GetCallingAssembly());
+                ResourceManager resourceManager = new ResourceManager("Brimeto.Survey.LogCentral.FtpCopier.CustomerInfoForm", Assembly.GetCallingAssembly());
                 countryList[0].Name = resourceManager.GetString("countryListTopItem.Text");
             }
 

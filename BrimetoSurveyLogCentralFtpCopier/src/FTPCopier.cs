@@ -30,7 +30,7 @@ namespace Brimeto.Survey.LogCentral.FtpCopier
 
             // sources are the log files on the PC
             _fileList = LocalCopier.GetFilesOnPC();
-            Brimeto.Survey.LogCentral.Common.Log.WriteLine("Log files to copy via FTP: ", _fileList.Count);
+            Log.WriteLine("Log files to copy via FTP: ", _fileList.Count);
 
             // destination is the base directory at the server
             string destinationBaseUri = Program.GetServerAddress();
@@ -41,15 +41,15 @@ namespace Brimeto.Survey.LogCentral.FtpCopier
                 destinationFile = destinationBaseUri + file.Name;
                 if (UploadFile(file, destinationFile))
                 {
-                    Common.Log.FileCopied(file.Name);
+                    Log.FileCopied(file.Name);
                     file.Delete();
                     {
                         // The companion info file is uploaded only after its log file was copied,
                         // and a failure here does not undo the deletion above.
-                        destinationFile = destinationBaseUri + file.Name + Common.InfoFile.extension;
+                        destinationFile = destinationBaseUri + file.Name + InfoFile.extension;
                         if (UploadFile(info, destinationFile))
                         {
-                            Common.Log.FileCopied(file.Name + Common.InfoFile.extension);
+                            Log.FileCopied(file.Name + InfoFile.extension);
                         }
                     }
                 }
@@ -62,7 +62,7 @@ namespace Brimeto.Survey.LogCentral.FtpCopier
                     if (file.Exists && file.CreationTime < cutoffTime)
                     {
                         file.Delete();
-                        Common.Log.WriteLine("Deleted old log file: " + file.Name);
+                        Log.WriteLine("Deleted old log file: " + file.Name);
                     }
                 }
             }
@@ -126,14 +126,14 @@ namespace Brimeto.Survey.LogCentral.FtpCopier
 
         private void CopyCopierLogfile(string destinationBaseUri)
         {
-            FileInfo fi = (new FileInfo(Program.copierLogFilePath));
+            FileInfo fi = new FileInfo(Program.copierLogFilePath);
             // 64000 bytes is the upload threshold; smaller logs are kept and appended to.
             if (fi.Exists && (fi.Length > 64000))  // copy logfile when it reaches 64 Kbytes
             {
-                Common.Log.WriteLine("Closing log file for upload");
+                Log.WriteLine("Closing log file for upload");
                 // The tool's own log is closed first so its content is complete and the file is
                 // not held open by the logger during upload and delete.
-                Common.Log.Close();
+                Log.Close();
                 // upload file
                 string destinationFile = destinationBaseUri + fi.Name;
                 if (UploadFile(fi, destinationFile))
@@ -145,7 +145,7 @@ namespace Brimeto.Survey.LogCentral.FtpCopier
                 Log.Open(Program.copierLogFilePath, false);
                 // Logging resumes only after the new log is opened above, whether or not the
                 // upload succeeded; a failed upload leaves the old file in place.
-                Common.Log.WriteLine("Log recreated after upload");
+                Log.WriteLine("Log recreated after upload");
             }
 
         }

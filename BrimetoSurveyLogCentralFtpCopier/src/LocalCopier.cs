@@ -147,9 +147,8 @@ namespace Brimeto.Survey.LogCentral.FtpCopier
 
 			foreach (FileInformation fi in files)
 			{
-				// 0x10 is the directory attribute. Folders recurse only when searchSubDirectories
-				// is set.
-				if (((Int32)fi.FileAttributes & 0x10) != 0 && searchSubDirectories)
+				// Folders recurse only when searchSubDirectories is set.
+				if (((Int32)fi.FileAttributes & (Int32)FileAttributes.Directory) != 0 && searchSubDirectories)
 				{
 					BuildFileList(directoryPath + fi.FileName + "\\", searchSubDirectories);
 				}

@@ -243,7 +243,7 @@ namespace Brimeto.Survey.LogCentral.FtpCopier
 			try
 			{
 				fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
-				fileStream.Read(header, 0, 2048);
+				fileStream.Read(header, 0, header.Length);
 			}
 			finally
 			{
